@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Xamarin.Forms;
-using VelvoLix.QUARORIO.Models;
 using VelvoLix.QUARORIO.Views;
 using Xamarin.Forms.Xaml;
 using VelvoLix.QUARORIO.Util;
