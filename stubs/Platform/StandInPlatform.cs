@@ -2,7 +2,6 @@
 // services, what a platform head's LoadApplication does, and the renderers' part of Shell and
 // WebView. It draws nothing, fetches nothing and runs no script.
 using System;
-using System.ComponentModel;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -39,7 +38,7 @@ namespace StandIn.Platform
 
         // Shell's renderer creates the page of the current content; a ContentTemplate has no other.
         static void CreateCurrentContent(Shell shell) =>
-            ((IShellContentController)shell.CurrentItem?.CurrentItem?.CurrentItem)?.GetOrCreateContent();
+            ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
 
         static void RenderWebView(WebView webView)
         {
@@ -68,24 +67,18 @@ namespace StandIn.Platform
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
             public string RuntimePlatform => Device.Android;
             public void BeginInvokeOnMainThread(Action action) => action();
-            public Ticker CreateTicker() => new StandInTicker();
+            public Ticker CreateTicker() => throw new NotImplementedException();
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public string GetHash(string input) => input.GetHashCode().ToString("x");
-            public string GetMD5Hash(string input) => GetHash(input);
+            public string GetHash(string input) => throw new NotImplementedException();
+            public string GetMD5Hash(string input) => throw new NotImplementedException();
             public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-            public Color GetNamedColor(string name) => Color.Default;
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException("the stand-in fetches nothing");
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) => throw new NotSupportedException();
-            public void StartTimer(TimeSpan interval, Func<bool> callback) { }
-            public void QuitApplication() { }
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(Size.Zero);
-        }
-
-        class StandInTicker : Ticker
-        {
-            protected override void EnableTimer() { }
-            protected override void DisableTimer() { }
+            public Color GetNamedColor(string name) => throw new NotImplementedException();
+            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotImplementedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotImplementedException();
+            public void OpenUriAction(Uri uri) => throw new NotImplementedException();
+            public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotImplementedException();
+            public void QuitApplication() => throw new NotImplementedException();
+            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw new NotImplementedException();
         }
 
         class SystemResourcesProvider : ISystemResourcesProvider
