@@ -35,16 +35,17 @@ namespace VelvoLix.QUARORIO.Views
 
         private void ContentPage_Appearing(object sender, EventArgs e)
         {
-            // Setting Source on each Appearing reloads the start page whenever the page comes back
-            // into view.
-            this.webView.Source = Url;
-            this.placeHolder.Content = this.webView;
-
             this.loadingIndicator.IsVisible = true;
             this.loadingIndicator.IsRunning = true;
             this.webView.IsVisible = false;
 
             this.IsBusy = true;
+
+            // Setting Source on each Appearing reloads the start page whenever the page comes back
+            // into view. It comes after the spinner is set, so a load that ends at once does not
+            // leave the spinner running.
+            this.webView.Source = Url;
+            this.placeHolder.Content = this.webView;
         }
 
         private async void webView_Navigating(object sender, WebNavigatingEventArgs e)
