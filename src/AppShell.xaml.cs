@@ -33,9 +33,10 @@ namespace VelvoLix.QUARORIO
             // back press was consumed.
             if (previousState.Count > 0 && previousState.Peek() != null)
             {
-                // The result of GoToAsync is not awaited. That navigation also raises Navigating,
-                // which pushes the current page again.
+                // The result of GoToAsync is not awaited. That navigation raises Navigating before
+                // it returns, which pushes the page being left; that entry is dropped again.
                 GoToAsync(previousState.Pop());
+                previousState.Pop();
                 return true;
             }
             else

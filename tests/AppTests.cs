@@ -214,5 +214,20 @@ namespace VelvoLix.QUARORIO.Tests
             }
             Assert.Null(new ImageResourceExtension().ProvideValue(null));
         }
+
+        [Fact]
+        public void BackGoesToThePagesBeforeInReverseOrder()
+        {
+            var shell = Start();
+            Tap(shell, "Messages");
+            Choose(shell, "Billing");
+
+            Assert.True(shell.SendBackButtonPressed());
+            Assert.Equal("//portal/messages/inbox", shell.CurrentState.Location.ToString());
+            Assert.True(shell.SendBackButtonPressed());
+            Assert.Equal("//home", shell.CurrentState.Location.ToString());
+            Assert.False(shell.SendBackButtonPressed());
+            Assert.Equal("//home", shell.CurrentState.Location.ToString());
+        }
     }
 }
