@@ -80,21 +80,21 @@ namespace VelvoLix.QUARORIO.Views
         }
 
         /// <summary>
-        /// Each script runs in turn; if any element is missing the script fails and the catch skips
-        /// every later step, including the title update.
+        /// Each script runs in turn; a script whose element is missing on the page skips it, so the
+        /// later steps and the title update still run.
         /// </summary>
         private async void webView_Navigated(object sender, WebNavigatedEventArgs e)
         {
             try
             {
-                await webView.EvaluateJavaScriptAsync("javascript:document.getElementById('layoutNavbar').style.display = 'none'");
-                await webView.EvaluateJavaScriptAsync("javascript:document.getElementById('layoutfooter').style.display = 'none'");
+                await webView.EvaluateJavaScriptAsync("javascript:var navbarElement = document.getElementById('layoutNavbar'); if (navbarElement) navbarElement.style.display = 'none'");
+                await webView.EvaluateJavaScriptAsync("javascript:var footerElement = document.getElementById('layoutfooter'); if (footerElement) footerElement.style.display = 'none'");
 
-                await webView.EvaluateJavaScriptAsync("javascript:var titleElements = document.getElementsByClassName('page-title'); titleElements[0].style.display='none';");
-                await webView.EvaluateJavaScriptAsync("javascript:var pdfButtons = document.getElementsByClassName('buttons-pdf'); pdfButtons[0].style.display='none';");
-                await webView.EvaluateJavaScriptAsync("javascript:var excelButtons = document.getElementsByClassName('buttons-excel'); excelButtons[0].style.display='none';");
-                await webView.EvaluateJavaScriptAsync("javascript:var printButtons = document.getElementsByClassName('buttons-print'); printButtons[0].style.display='none';");
-                await webView.EvaluateJavaScriptAsync("javascript:var copyButtons = document.getElementsByClassName('buttons-copy'); copyButtons[0].style.display='none';");
+                await webView.EvaluateJavaScriptAsync("javascript:var titleElements = document.getElementsByClassName('page-title'); if (titleElements[0]) titleElements[0].style.display='none';");
+                await webView.EvaluateJavaScriptAsync("javascript:var pdfButtons = document.getElementsByClassName('buttons-pdf'); if (pdfButtons[0]) pdfButtons[0].style.display='none';");
+                await webView.EvaluateJavaScriptAsync("javascript:var excelButtons = document.getElementsByClassName('buttons-excel'); if (excelButtons[0]) excelButtons[0].style.display='none';");
+                await webView.EvaluateJavaScriptAsync("javascript:var printButtons = document.getElementsByClassName('buttons-print'); if (printButtons[0]) printButtons[0].style.display='none';");
+                await webView.EvaluateJavaScriptAsync("javascript:var copyButtons = document.getElementsByClassName('buttons-copy'); if (copyButtons[0]) copyButtons[0].style.display='none';");
 
                 //Fit to screen.
                 await webView.EvaluateJavaScriptAsync($"javascript:$('<meta>', {{name: 'viewport',content: 'width={this.Width}, user-scalable=no'}}).appendTo('head')");
