@@ -12,9 +12,7 @@ namespace VelvoLix.QUARORIO.Views
     // XAML build.
     [DesignTimeVisible(false)]
     [XamlCompilation(XamlCompilationOptions.Compile)]
-#pragma warning disable CS0612 // Type or member is obsolete
     public partial class HomePage : ContentPage
-#pragma warning restore CS0612 // Type or member is obsolete
     {
         public HomePage()
         {
