@@ -138,7 +138,7 @@ namespace VelvoLix.QUARORIO.Views
         {
             if (!string.IsNullOrWhiteSpace(this.signOutBtn.Text))
             {
-                // This path differs in case from the lowercase logoffUrl, but the Navigated check
+                // This path differs in case from the lowercase logOffUrl, but the Navigated check
                 // lowercases the address first, so it still matches.
                 this.webView.Source = "https://portal.example/PatientPortal.Site/Account/LogOff";
             }
